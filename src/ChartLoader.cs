@@ -115,7 +115,7 @@ namespace SELTANIA.RChart
 			while (i >= 0 && j >= 0 && j > i )
 			{
 				string param, val;
-				param = s.Substring(i+2, j-(i+2));
+				param = s.Substring(i+2, j-(i+3));
 				val = getSQLDBParam(param);
 				if (val != null)
 				{
@@ -1091,6 +1091,7 @@ namespace SELTANIA.RChart
 						}
 					}
 					
+					((LineDataSerie)pSeries[j]).pointImage = im;
 					if (im != null)
 						legend.addItem (pSeriesNames[j], im);
 					else if (fs == null)
@@ -1645,7 +1646,7 @@ namespace SELTANIA.RChart
 												}
 								}
 							if (link.Length > 0)
-								t = t + " HREF=\"" + link + "\"";
+								t = t + " HREF=\"" + link + "\" TARGET=\"" + target + "\"";
 							t += ">";
 						}
 					}
@@ -1666,7 +1667,7 @@ namespace SELTANIA.RChart
 			{
 			
 				StreamReader f = null;
-                if (a.IndexOf("file://")!= 0 || a.IndexOf("://")==-1)
+                if (a.IndexOf("file://")!= 0 && a.IndexOf("://")!=-1)
 				{
 					WebClient wc = new WebClient();
 					f = new StreamReader(wc.OpenRead(a));
