@@ -41,9 +41,10 @@ public class LoaderTests
     [Fact]
     public void ParametersLoadFromRelativeAbsoluteAndFileAddresses()
     {
-        File.WriteAllText("rchart_params.properties", "TITLECHART=From file\nSERIE_1=S\nSERIE_DATA_1=1|2\n");
-        string full = Path.GetFullPath("rchart_params.properties");
-        foreach (string a in new[] { "rchart_params.properties", full, "file://" + full })
+        Directory.SetCurrentDirectory(Path.GetTempPath());
+        File.WriteAllText("rchart%41params.properties", "TITLECHART=From file\nSERIE_1=S\nSERIE_DATA_1=1|2\n");
+        string full = Path.GetFullPath("rchart%41params.properties");
+        foreach (string a in new[] { "rchart%41params.properties", full, "file://" + full })
         {
             ChartLoader l = new ChartLoader();
             l.loadFromFile(a, true);
