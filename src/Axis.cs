@@ -138,7 +138,7 @@ namespace SELTANIA.RChart
                 s = d.ToString(dateLabelFormat);
             }
             else if (scaleLabelFormat != null && scaleLabelFormat.Length > 0)
-                s = scaleLabelFormat.IndexOf("{") >= 0 ? String.Format(scaleLabelFormat, v) : v.ToString(scaleLabelFormat);
+                s = DataSerie.format(scaleLabelFormat, v);
             else if (IntegerScale) s = ((long)Math.Round(v)).ToString();
             else s = Math.Round(v, Chart.dnum).ToString();
             return wrap(s);

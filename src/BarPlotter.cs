@@ -62,8 +62,8 @@ namespace SELTANIA.RChart
             double start = own != null ? own.value : barsBase;
             if (cumulative)
             {
-                int me = indexOf(s), n = Math.Max(getSeriesCount(), me + 1);
-                for (int j = 0; j < n; j++)
+                int me = indexOf(s);
+                for (int j = 0; j < getSeriesCount(); j++)
                 {
                     if (cumulativeBackwardsCompatible ? j <= me : j >= me) continue;
                     DataSerie o = getSerie(j);

@@ -24,18 +24,27 @@ namespace SELTANIA.RChart
 
         public int size() { return values.Length; }
 
-        /** X value of point i: its datax, or its index.*/
-        public virtual double getX(int i)
+        /** X value of point i: its datax, or firstX() plus its index.*/
+        public double getX(int i)
         {
             if (datax != null && i < datax.Length && datax[i] != null) return datax[i].value;
-            return i;
+            return firstX() + i;
         }
+
+        /** X value of the first point when the serie has no datax.*/
+        protected virtual int firstX() { return 0; }
 
         /** Text of point i: its data label, or the value formatted by valueFormat.*/
         public string getLabel(int i, double v)
         {
             if (dataLabels != null && i < dataLabels.Length) return dataLabels[i];
-            return valueFormat.IndexOf("{") >= 0 ? String.Format(valueFormat, v) : v.ToString(valueFormat);
+            return format(valueFormat, v);
+        }
+
+        /** A composite format ("{0:F2} kg") or a number format ("0.00") applied to v.*/
+        public static string format(string fmt, double v)
+        {
+            return fmt.IndexOf("{") >= 0 ? String.Format(fmt, v) : v.ToString(fmt);
         }
 
         /** Draws the text of point i centred above (x, y).*/

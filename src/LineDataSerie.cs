@@ -19,10 +19,6 @@ namespace SELTANIA.RChart
 
         public LineDataSerie(RValue[] v, LineStyle s) : base(v) { style = s; }
 
-        public override double getX(int i)
-        {
-            if (datax != null && i < datax.Length && datax[i] != null) return datax[i].value;
-            return startingXValue + i;
-        }
+        protected override int firstX() { return startingXValue; }
     }
 }

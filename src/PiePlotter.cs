@@ -75,7 +75,7 @@ namespace SELTANIA.RChart
         {
             if (s.valueFont == null) return;
             string t = s.drawPercentages
-                ? (labelFormat.Length == 0 ? Math.Round(percent) + "%" : (labelFormat.IndexOf("{") >= 0 ? String.Format(labelFormat, percent) : percent.ToString(labelFormat)))
+                ? (labelFormat.Length == 0 ? Math.Round(percent) + "%" : DataSerie.format(labelFormat, percent))
                 : s.getLabel(i, s.values[i].value);
             if (s.labels != null && i < s.labels.Length) t = s.labels[i] + " " + t;
             int lx = px + (int)(Math.Cos(mid) * r * s.textDistanceToCenter), ly = py + (int)(Math.Sin(mid) * r * s.textDistanceToCenter);
