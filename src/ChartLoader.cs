@@ -739,18 +739,18 @@ namespace SELTANIA.RChart
 
 			// Read params and put them in xMin,xMax,yMin or yMax
 			xMin	= this.getDoubleParam("XSCALE_MIN",0,ref isnull);
-			if (!isnull) xScale.min = xMin;
+			if (!isnull) xScale.min = xScale.givenMin = xMin;
 			xMax	= this.getDoubleParam("XSCALE_MAX",0,ref isnull);
-			if (!isnull) xScale.max = xMax;
+			if (!isnull) xScale.max = xScale.givenMax = xMax;
 			
 			yMin	= this.getDoubleParam("YSCALE_MIN",0,ref isnull);
-			if (!isnull) yScale.min = yMin;
+			if (!isnull) yScale.min = yScale.givenMin = yMin;
 			yMax	= this.getDoubleParam("YSCALE_MAX",0,ref isnull);
-			if (!isnull) yScale.max = yMax;
+			if (!isnull) yScale.max = yScale.givenMax = yMax;
 			y2Min	= this.getDoubleParam("Y2SCALE_MIN",0,ref isnull);
-			if (!isnull) y2Scale.min = y2Min;
+			if (!isnull) y2Scale.min = y2Scale.givenMin = y2Min;
 			y2Max	= this.getDoubleParam("Y2SCALE_MAX",0,ref isnull);
-			if (!isnull) y2Scale.max = y2Max;
+			if (!isnull) y2Scale.max = y2Scale.givenMax = y2Max;
 			
 			xAxis 	= this.getboolParam("XAXIS",true);
 			yAxis = this.getboolParam("YAXIS",true);
@@ -1245,6 +1245,7 @@ namespace SELTANIA.RChart
 						barChart3D.XScale = xScale;
 						barChart3D.YScale = yScale;
 						barChart3D.Y2Scale= y2Scale;
+						barChart3D.barsBase = getDoubleParam("BARCHART_BASE",0,ref isnull);
 						if (this.getParameter("BARCHART3D_DEPTH","").Length > 0)
 							barChart3D.depth = (int)this.getDoubleParam("BARCHART3D_DEPTH",20,ref isnull);
 						barChart3D.fullDepth = this.getParameter("BARCHART3D_FULL_DEPTH","").ToUpper().CompareTo("TRUE")==0;
@@ -1303,6 +1304,7 @@ namespace SELTANIA.RChart
 						barChart.YScale = yScale;
 						barChart.Y2Scale= y2Scale;
 						barChart.barAtAxis = this.getboolParam("BARCHART_BAR_AT_AXIS",false);
+						barChart.barsBase = getDoubleParam("BARCHART_BASE",0,ref isnull);
 
 						fs=convertFillStyle(getParameter("BARCHART_BACK",""));
 						if (fs != null) barChart.back = fs;
@@ -1374,7 +1376,6 @@ namespace SELTANIA.RChart
 			double dd0;
 			if (barChart != null)
 			{
-				barChart.barsBase = getDoubleParam("BARCHART_BASE",0,ref isnull);
 				barChart.summedLabels = getboolParam("BARCHART_SUMMED_LABELS",true);
 				int ti = getIntParam("BARCHART_BARWIDTH",0,ref isnull);
 				if (!isnull) barChart.barWidth = ti;
@@ -1389,7 +1390,6 @@ namespace SELTANIA.RChart
 			//--------------------------------------
 			if (barChart3D!=null)
 			{
-				barChart3D.barsBase = getDoubleParam("BARCHART_BASE",0,ref isnull);
 				barChart3D.summedLabels = getboolParam("BARCHART_SUMMED_LABELS",true);
 				int ti = getIntParam("BARCHART_BARWIDTH",0,ref isnull);
 				if (!isnull) barChart3D.barWidth = ti;

@@ -19,6 +19,9 @@ namespace SELTANIA.RChart
         /** Set by Axis for vertical axes.*/
         public bool vertical = false;
 
+        /** Limits given by the parameters: each stays as given while the data lie inside it.*/
+        public double givenMin = double.NaN, givenMax = double.NaN;
+
         private bool hasData = false;
         private double dataMin, dataMax;
 
@@ -51,6 +54,8 @@ namespace SELTANIA.RChart
             if (v < dataMin) dataMin = v;
             if (v > dataMax) dataMax = v;
             computeLimits(dataMin, dataMax);
+            if (givenMin <= dataMin) min = givenMin;
+            if (givenMax >= dataMax) max = givenMax;
         }
 
         protected virtual void computeLimits(double lo, double hi)

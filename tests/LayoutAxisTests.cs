@@ -38,6 +38,17 @@ public class LayoutAxisTests
     }
 
     [Fact]
+    public void GivenScaleLimitsStayUnlessTheDataPassThemAndBarsCountTheirBase()
+    {
+        Chart c = H.Build(Line + "XSCALE_MIN=-2\nXSCALE_MAX=5\nYSCALE_MIN=-10\nYSCALE_MAX=20");
+        Scale xs = c.Plotters[0].XScale, ys = c.Plotters[0].YScale;
+        Assert.Equal(new[] { -2.0, 5.0, -10.0, 30.0 }, new[] { xs.min, xs.max, ys.min, ys.max });
+        c = H.Build(Line.Replace("LINE", "BAR").Replace("0|10|20|30", "60|75|90") + "BARCHART_BASE=100");
+        ys = c.Plotters[0].YScale;
+        Assert.Equal(new[] { 60.0, 100.0 }, new[] { ys.min, ys.max });
+    }
+
+    [Fact]
     public void LogScaleMapsBothWays()
     {
         Chart c = H.Build(Line.Replace("0|10|20|30", "1|10|100|1000") + "YSCALE_LOG=TRUE");
