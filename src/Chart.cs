@@ -406,7 +406,7 @@ namespace SELTANIA.RChart
                 XLabel.y = (int)(totalHeight * (1 - bottomMargin / 2));
                 if (XAxis != null && XAxis.xscaleOnTop) XLabel.y = (int)(totalHeight * legendMargin);
                 XLabel.height = (int)(totalHeight * bottomMargin / 2);
-                XLabel.width = (int)(totalWidth * (1 - (leftMargin + leftMargin)));
+                XLabel.width = (int)(totalWidth * (1 - (leftMargin + rightMargin)));
             }
             if (YLabel != null)
             {
@@ -511,7 +511,7 @@ namespace SELTANIA.RChart
                 XLabel.y = (int)(totalHeight * (1 - bottomMargin / 2 - legendMargin));
                 if (XAxis != null && XAxis.xscaleOnTop) XLabel.y = 0;
                 XLabel.height = (int)(totalHeight * bottomMargin / 2);
-                XLabel.width = (int)(totalWidth * (1 - (leftMargin + leftMargin)));
+                XLabel.width = (int)(totalWidth * (1 - (leftMargin + rightMargin)));
             }
             if (YLabel != null)
             {
@@ -542,7 +542,7 @@ namespace SELTANIA.RChart
             if (legend != null)
             {
                 legend.x = (int)(totalWidth * leftMargin);
-                legend.width = (int)(totalWidth * (1 - (leftMargin + leftMargin)));
+                legend.width = (int)(totalWidth * (1 - (leftMargin + rightMargin)));
                 legend.y = (int)(totalHeight * (1 - legendMargin));
                 legend.height = (int)(totalHeight * legendMargin);
             }
@@ -725,7 +725,7 @@ namespace SELTANIA.RChart
             Font fontMessage = new Font("Arial", 12);
             // With no first plotter, only this message is drawn and no state changes.
             if (Plotters[0] == null || plotterCount <= 0)
-                pg.DrawString("Error: No plotters/series have been defined", fontMessage, new SolidBrush(Color.Red), 30, 30);
+                pg.DrawString("Error: No plotters/series have been defined", fontMessage, Brushes.Red, 30, 30);
             else
             {
                 // A plotter whose getNeedsAxis is above 0 needs XAxis, and one above 1 also needs
@@ -736,17 +736,20 @@ namespace SELTANIA.RChart
                 {
                     if (Plotters[i].getNeedsAxis() > 0 && XAxis == null)
                     {
-                        pg.DrawString("Error: No X axis have been defined", fontMessage, new SolidBrush(Color.Red), 30, 30);
+                        pg.DrawString("Error: No X axis have been defined", fontMessage, Brushes.Red, 30, 30);
+                        fontMessage.Dispose();
                         return;
                     }
                     if (Plotters[i].getNeedsAxis() > 1 && YAxis == null)
                     {
-                        pg.DrawString("Error: No Y axis have been defined", fontMessage, new SolidBrush(Color.Red), 30, 30);
+                        pg.DrawString("Error: No Y axis have been defined", fontMessage, Brushes.Red, 30, 30);
+                        fontMessage.Dispose();
                         return;
                     }
                     if (plotterCount > 1 && !Plotters[i].getCombinable())
                     {
-                        pg.DrawString("Error: These plotters cannot be combined", fontMessage, new SolidBrush(Color.Red), 30, 30);
+                        pg.DrawString("Error: These plotters cannot be combined", fontMessage, Brushes.Red, 30, 30);
+                        fontMessage.Dispose();
                         return;
                     }
                 }
@@ -786,11 +789,12 @@ namespace SELTANIA.RChart
 
                 try
                 {
-                    // A new visible-size bitmap is made on each full repaint. A failure here, such
-                    // as an invalid size, is written to the console and img keeps its previous
-                    // value; while img is null, drawing goes straight to the target.
+                    // A new visible-size bitmap is made on each full repaint and the old one is
+                    // disposed. A failure here, such as an invalid size, is written to the console
+                    // and img keeps its previous value; while img is null, drawing goes straight to
+                    // the target.
                     if (doubleBuffering)
-                        if (repaintAll || img == null) img = new Bitmap(width, height);
+                        if (repaintAll || img == null) { Image old = img; img = new Bitmap(width, height); if (old != null) old.Dispose(); }
                 }
                 catch (Exception i)
                 {
@@ -812,12 +816,12 @@ namespace SELTANIA.RChart
                 // otherwise the earlier ones are drawn over again.
                 if (withScroll)
                 {
-                    if (repaintAll || img2 == null) img2 = new Bitmap(virtualWidth, virtualHeight);
+                    if (repaintAll || img2 == null) { Image old = img2; img2 = new Bitmap(virtualWidth, virtualHeight); if (old != null) old.Dispose(); }
                     graph = Graphics.FromImage(img2);
                     graph.SmoothingMode = graphicsSmoothingMode;
                     graph.TextRenderingHint = graphicsTextMode;
 
-                    if (repaintAll || img3 == null) img3 = new Bitmap(virtualWidth, virtualHeight);
+                    if (repaintAll || img3 == null) { Image old = img3; img3 = new Bitmap(virtualWidth, virtualHeight); if (old != null) old.Dispose(); }
                     g = Graphics.FromImage(img3);
                     g.SmoothingMode = graphicsSmoothingMode;
                     g.TextRenderingHint = graphicsTextMode;
@@ -938,13 +942,18 @@ namespace SELTANIA.RChart
                     Y2Axis.drawTop(grOff, XAxis);
                 }
                 // With a buffer, nothing reaches the caller's Graphics until this copy.
-                if (img != null) pg.DrawImage(img, 0, 0, width-1, height-1);
+                if (img != null) pg.DrawImage(img, 0, 0, width, height);
+                // The Graphics made from the bitmaps are released; the caller's stays open.
+                if (g != graph) g.Dispose();
+                if (graph != grOff) graph.Dispose();
+                if (grOff != pg) grOff.Dispose();
 
                 // Cleared so that, with scrolling and repaintAlways off, the next paint only
                 // recomposes the cached layers at the new offsets.
                 repaintAll = false;
             }
 
+            fontMessage.Dispose();
         }
 
         /** Adds a serie at the end of serie collection.
@@ -966,15 +975,17 @@ namespace SELTANIA.RChart
             // Paints into a new bitmap of the visible size, then saves it. The format is compared
             // exactly and case-sensitively against three names; any other string writes no file,
             // and the method returns true unless Save throws.
-            Bitmap img = new Bitmap(width, height);
-            Graphics grOff = Graphics.FromImage(img);
-            paint(grOff);
+            using (Bitmap img = new Bitmap(width, height))
+            using (Graphics grOff = Graphics.FromImage(img))
+            {
+                paint(grOff);
 
 
-            if (fformat == "JPEG") img.Save(filename, ImageFormat.Jpeg);
-            if (fformat == "GIF") img.Save(filename, ImageFormat.Gif);
-            if (fformat == "PNG") img.Save(filename, ImageFormat.Png);
-            return true;
+                if (fformat == "JPEG") img.Save(filename, ImageFormat.Jpeg);
+                if (fformat == "GIF") img.Save(filename, ImageFormat.Gif);
+                if (fformat == "PNG") img.Save(filename, ImageFormat.Png);
+                return true;
+            }
 
         }
 

@@ -157,10 +157,12 @@ namespace SELTANIA.RChart
 			string s = this.getParameter(Param, "");
 			if (s.CompareTo("") == 0)			return def;
 			if (s.ToUpper().CompareTo("N") == 0)	return false;
+			if (s.ToUpper().CompareTo("F") == 0)	return false;
 			if (s.ToUpper().CompareTo("FALSE") == 0)return false;
 			if (s.ToUpper().CompareTo("Y") == 0) 	return true;
+			if (s.ToUpper().CompareTo("T") == 0)	return true;
 			if (s.ToUpper().CompareTo("TRUE") == 0)	return true;
-			return true;
+			return def;
 		}
 
 		/// <summary>
@@ -467,7 +469,7 @@ namespace SELTANIA.RChart
 			{
 				try
 				{
-					sd[i] = Convert.ToDouble(st[i]);
+					sd[i] = Convert.ToDouble(st[i], System.Globalization.NumberFormatInfo.InvariantInfo);
 				}
 				catch(Exception ex)
 				{
@@ -509,7 +511,7 @@ namespace SELTANIA.RChart
 					if (st[i].ToUpper().CompareTo("NULL")==0)
 						r[i] = null;
 					else
-						r[i] = new RValue(Convert.ToDouble(st[i]));
+						r[i] = new RValue(Convert.ToDouble(st[i], System.Globalization.NumberFormatInfo.InvariantInfo));
 				}
 				catch(Exception e)
 				{
@@ -529,7 +531,7 @@ namespace SELTANIA.RChart
 			{
 				try
 				{
-					r[i] = new RValue(Convert.ToDouble(st[i]));
+					r[i] = new RValue(Convert.ToDouble(st[i], System.Globalization.NumberFormatInfo.InvariantInfo));
 				}
 				catch(Exception e)
 				{
@@ -580,7 +582,7 @@ namespace SELTANIA.RChart
 			int o = 0;
 			try
 			{
-				o = (int)Convert.ToDouble (s[0]);
+				o = (int)Convert.ToDouble (s[0], System.Globalization.NumberFormatInfo.InvariantInfo);
 			}
 			catch(Exception ex)
 			{
@@ -1492,6 +1494,7 @@ namespace SELTANIA.RChart
 			if (lineChart3D!=null && lineChart3D!=fp) chart.addPlotter(lineChart3D);
 			if (barChart3D!=null && barChart3D!=fp) chart.addPlotter (barChart3D);
 			if (barChart!=null && barChart!=fp) chart.addPlotter (barChart);
+			if (radar!=null && radar!=fp) chart.addPlotter (radar);
 			
 			// set layout
 			if (this.getboolParam( "LEGEND",true )) chart.legend = legend;
@@ -1587,7 +1590,10 @@ namespace SELTANIA.RChart
 			}
 			chart.setSize(w,h);
 			if (odbc != null)
+			{
+				odbc.close();
 				odbc = null;
+			}
 
 			return chart;
 		}
@@ -1678,12 +1684,14 @@ namespace SELTANIA.RChart
 						a = a.Substring(7);
 					f = new StreamReader(a);
 				}
-                while ((line = f.ReadLine()) != null) buff += line + (char)13 + (char)10;
+                using (f)
+                    while ((line = f.ReadLine()) != null) buff += line + (char)13 + (char)10;
                 f.Close();
 			}
 			catch(Exception e)
 			{
 				Console.WriteLine("Could read: " + a + " " + e.Message);
+				throw;
 			}
 			
 			line = "";

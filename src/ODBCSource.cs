@@ -17,6 +17,11 @@ namespace SELTANIA.RChart
             connection.Open();
         }
 
+        public void close()
+        {
+            connection.Close();
+        }
+
         public string executeQuery(string sql)
         {
             string r = "";

@@ -35,6 +35,7 @@ public class LayoutAxisTests
         Assert.Equal(20, c.currentValueY, 0);
         Assert.Equal("S", c.selectedSerie);
         Assert.Equal(2, c.selectedSeriePoint);
+        Assert.False(H.Build(Line + "CHART_SHOW_TIPS=OFF").activateSelection);
     }
 
     [Fact]

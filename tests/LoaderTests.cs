@@ -3,6 +3,7 @@ using System.Data.Odbc;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Reflection;
 using SELTANIA.RChart;
 using Xunit;
 
@@ -94,6 +95,10 @@ public class LoaderTests
         Assert.True(H.Near(b.GetPixel(v - 200, ys.getScreenCoord(5)), Color.Blue));
         c.mouseMoved(v - 200, ys.getScreenCoord(5));
         Assert.Equal(7, c.currentValueX, 0);
+        Image first = (Image)typeof(Chart).GetField("img", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c);
+        c.repaintAll = true;
+        H.Render(c);
+        Assert.Throws<ArgumentException>(() => first.Width);
     }
 
     static string Image(Color col, int size)

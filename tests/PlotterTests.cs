@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using SELTANIA.RChart;
 using Xunit;
 
@@ -21,6 +22,10 @@ public class PlotterTests
         Assert.True(H.Near(b.GetPixel(xs.getScreenCoord(0.5), ys.getScreenCoord(15)), Color.Red));
         Assert.False(H.Near(b.GetPixel(xs.getScreenCoord(1.5), ys.getScreenCoord(17.5)), Color.Red));
         Assert.False(H.Near(b.GetPixel(xs.getScreenCoord(2.5), ys.getScreenCoord(12.5)), Color.Red));
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { Assert.Equal(1.5, Serie(H.Build(Size + "SERIE_1=S\nSERIE_DATA_1=1.5|2"), 0, 0).values[0].value); }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     static int RedRow(Bitmap b, int x)
