@@ -695,6 +695,17 @@ namespace SELTANIA.RChart
         }
 
         /// <summary>
+        /// Makes a w x h bitmap to replace old, then disposes old. If the bitmap cannot be made,
+        /// old is left as it was.
+        /// </summary>
+        private static Image newBitmap(Image old, int w, int h)
+        {
+            Image b = new Bitmap(w, h);
+            if (old != null) old.Dispose();
+            return b;
+        }
+
+        /// <summary>
         /// Tiles backImage across the whole virtual area from the origin, column by column; a
         /// 100x50 image on a 300x300 area is drawn 3x6=18 times.
         /// </summary>
@@ -794,7 +805,7 @@ namespace SELTANIA.RChart
                     // and img keeps its previous value; while img is null, drawing goes straight to
                     // the target.
                     if (doubleBuffering)
-                        if (repaintAll || img == null) { Image old = img; img = new Bitmap(width, height); if (old != null) old.Dispose(); }
+                        if (repaintAll || img == null) img = newBitmap(img, width, height);
                 }
                 catch (Exception i)
                 {
@@ -816,12 +827,12 @@ namespace SELTANIA.RChart
                 // otherwise the earlier ones are drawn over again.
                 if (withScroll)
                 {
-                    if (repaintAll || img2 == null) { Image old = img2; img2 = new Bitmap(virtualWidth, virtualHeight); if (old != null) old.Dispose(); }
+                    if (repaintAll || img2 == null) img2 = newBitmap(img2, virtualWidth, virtualHeight);
                     graph = Graphics.FromImage(img2);
                     graph.SmoothingMode = graphicsSmoothingMode;
                     graph.TextRenderingHint = graphicsTextMode;
 
-                    if (repaintAll || img3 == null) { Image old = img3; img3 = new Bitmap(virtualWidth, virtualHeight); if (old != null) old.Dispose(); }
+                    if (repaintAll || img3 == null) img3 = newBitmap(img3, virtualWidth, virtualHeight);
                     g = Graphics.FromImage(img3);
                     g.SmoothingMode = graphicsSmoothingMode;
                     g.TextRenderingHint = graphicsTextMode;

@@ -1686,7 +1686,6 @@ namespace SELTANIA.RChart
 				}
                 using (f)
                     while ((line = f.ReadLine()) != null) buff += line + (char)13 + (char)10;
-                f.Close();
 			}
 			catch(Exception e)
 			{
