@@ -678,7 +678,6 @@ namespace SELTANIA.RChart
             if (Y2Axis != null)
             {
                 Y2Axis.z = Y2Axis.z - Plotters[0].depth;
-                Y2Axis.y = Y2Axis.y;
                 Y2Axis.height = Y2Axis.height - Plotters[0].depth;
             }
             if (YAxis != null)
@@ -711,12 +710,12 @@ namespace SELTANIA.RChart
         /// </summary>
         private void drawPattern(Graphics g)
         {
-            int ii = backImage.Width;
-            int jj = backImage.Height;
-            if (ii == -1 || jj == -1) return;
-            for (int i = 0; i < virtualWidth; i += ii)
+            int tileWidth = backImage.Width;
+            int tileHeight = backImage.Height;
+            if (tileWidth == -1 || tileHeight == -1) return;
+            for (int i = 0; i < virtualWidth; i += tileWidth)
             {
-                for (int j = 0; j < virtualHeight; j += jj)
+                for (int j = 0; j < virtualHeight; j += tileHeight)
                 {
                     g.DrawImage(backImage, i, j);
                 }
@@ -807,9 +806,9 @@ namespace SELTANIA.RChart
                     if (doubleBuffering)
                         if (repaintAll || img == null) img = newBitmap(img, width, height);
                 }
-                catch (Exception i)
+                catch (Exception e)
                 {
-                    System.Console.WriteLine(i.Message);
+                    System.Console.WriteLine(e.Message);
                 }
 
                 // img is used whenever it exists, even if doubleBuffering has since been turned
