@@ -12,9 +12,9 @@ namespace SELTANIA.RChart
 	/// </summary>
 	public class ChartLoader
 	{
-		private string tAx;
-		private string tAy;
-		private string tAz;
+		private string titleText;
+		private string titleFont;
+		private string titleColor;
 		private bool y2Axis;
 		private bool gridY2;
 		private double tIy2;
@@ -48,7 +48,7 @@ namespace SELTANIA.RChart
 		private string ylFont;
 		private string xlColor;
 		private string ylColor;
-		private string sePName;
+		private string serieName;
 
 		private ODBCSource odbc = null;
 		public Chart gChart = null;
@@ -613,7 +613,7 @@ namespace SELTANIA.RChart
 		/// <returns></returns>
 		public Chart buildChart()
 		{
-			Color pcca;
+			Color color;
 			Font  fr = null;
 			bool  isnull = false;
 
@@ -675,16 +675,16 @@ namespace SELTANIA.RChart
 			//---------------------------------------------------
 			//				BUILD CHART
 			//---------------------------------------------------
-			tAx = getParameter("TITLECHART","");
-			if (tAx.CompareTo("") == 0) tAx = getParameter("TITLE","");
-			if (tAx.CompareTo("") != 0)
+			titleText = getParameter("TITLECHART","");
+			if (titleText.CompareTo("") == 0) titleText = getParameter("TITLE","");
+			if (titleText.CompareTo("") != 0)
 			{
-				title = new Title(tAx);
-				tAy = getParameter("TITLE_FONT","");
-				fr = convertFont(tAy);
+				title = new Title(titleText);
+				titleFont = getParameter("TITLE_FONT","");
+				fr = convertFont(titleFont);
 				if (fr != null) title.font = fr;
-				tAz = getParameter("TITLE_COLOR","");
-				if (tAz != null) title.color = convertColor (tAz);
+				titleColor = getParameter("TITLE_COLOR","");
+				if (titleColor != null) title.color = convertColor (titleColor);
 			}
 
 			xLabel=getParameter("XLABEL","");
@@ -694,9 +694,9 @@ namespace SELTANIA.RChart
 				fr = convertFont(xlFont);
 				if (fr == null) fr = new Font (new FontFamily("Arial"), 12.0f);
 				xlColor=getParameter("XLABEL_COLOR","");
-				if (xlColor!=null) pcca = convertColor(xlColor);
-				else pcca = Color.Black;
-				xlabel = new HAxisLabel(xLabel, pcca, fr);
+				if (xlColor!=null) color = convertColor(xlColor);
+				else color = Color.Black;
+				xlabel = new HAxisLabel(xLabel, color, fr);
 				xlabel.vertical = this.getboolParam("XLABEL_VERTICAL", false);
 			}
 			
@@ -707,9 +707,9 @@ namespace SELTANIA.RChart
 				fr = convertFont(ylFont);
 				if (fr == null) fr = new Font (new FontFamily("Arial"), 12.0f);
 				ylColor = getParameter("YLABEL_COLOR","");
-				if (ylColor!=null) pcca=convertColor(ylColor);
-				else pcca = Color.Black;
-				ylabel = new VAxisLabel(yLabel,pcca,fr);
+				if (ylColor!=null) color=convertColor(ylColor);
+				else color = Color.Black;
+				ylabel = new VAxisLabel(yLabel,color,fr);
 				ylabel.vertical = this.getboolParam("YLABEL_VERTICAL", false);
 			}
 
@@ -720,9 +720,9 @@ namespace SELTANIA.RChart
 				fr = convertFont(yl2Font);
 				if (fr == null) fr = new Font (new FontFamily("Arial"), 12.0f);
 				yl2Color = getParameter("Y2LABEL_COLOR","");
-				if (yl2Color!=null) pcca=convertColor(yl2Color);
-				else pcca = Color.Black;
-				ylabel2 = new VAxisLabel(y2Label,pcca,fr);
+				if (yl2Color!=null) color=convertColor(yl2Color);
+				else color = Color.Black;
+				ylabel2 = new VAxisLabel(y2Label,color,fr);
 				ylabel2.vertical = this.getboolParam("Y2LABEL_VERTICAL", false);
 			}
 
@@ -832,8 +832,8 @@ namespace SELTANIA.RChart
 				if (ls != null) XAxis.style = ls;
 				ls=convertLineStyle(getParameter("XAXIS_GRID",""));
 				if (ls != null) XAxis.gridStyle = ls;
-				pcca = convertColor(getParameter("XAXIS_FONT_COLOR",""));
-				XAxis.DescColor = pcca;
+				color = convertColor(getParameter("XAXIS_FONT_COLOR",""));
+				XAxis.DescColor = color;
 				fr = convertFont(getParameter("XAXIS_FONT",""));
 				if (fr != null) XAxis.DescFont = fr;
 				XAxis.IntegerScale = this.getboolParam("XAXIS_INTEGER",true);
@@ -878,8 +878,8 @@ namespace SELTANIA.RChart
 				if (ls != null) YAxis.style = ls;
 				ls=convertLineStyle(getParameter("YAXIS_GRID",""));
 				if (ls != null) YAxis.gridStyle = ls;
-				pcca=convertColor(getParameter("YAXIS_FONT_COLOR",""));
-				YAxis.DescColor = pcca;
+				color=convertColor(getParameter("YAXIS_FONT_COLOR",""));
+				YAxis.DescColor = color;
 				fr=convertFont(getParameter("YAXIS_FONT",""));
 				if (fr != null) YAxis.DescFont = fr;
 				YAxis.IntegerScale = this.getboolParam("YAXIS_INTEGER",true);
@@ -923,8 +923,8 @@ namespace SELTANIA.RChart
 				if (ls != null) Y2Axis.style = ls;
 				ls=convertLineStyle(getParameter("Y2AXIS_GRID",""));
 				if (ls != null) Y2Axis.gridStyle = ls;
-				pcca=convertColor(getParameter("Y2AXIS_FONT_COLOR",""));
-				Y2Axis.DescColor = pcca;
+				color=convertColor(getParameter("Y2AXIS_FONT_COLOR",""));
+				Y2Axis.DescColor = color;
 				fr=convertFont(getParameter("Y2AXIS_FONT",""));
 				if (fr != null) Y2Axis.DescFont = fr;
 				Y2Axis.IntegerScale = this.getboolParam("Y2AXIS_INTEGER",true);
@@ -938,8 +938,8 @@ namespace SELTANIA.RChart
 			if (fs != null) legend.background = fs;
 			ls=convertLineStyle(getParameter("LEGEND_BORDER",""));
 			if (ls != null) legend.border = ls;
-			pcca=convertColor(getParameter("LEGEND_COLOR",""));
-			legend.color = pcca;
+			color=convertColor(getParameter("LEGEND_COLOR",""));
+			legend.color = color;
 			fr=convertFont(getParameter("LEGEND_FONT",""));
 			if (fr != null) legend.font = fr;
 			legend.verticalLayout = this.getboolParam("LEGEND_VERTICAL",true);
@@ -948,10 +948,10 @@ namespace SELTANIA.RChart
 			pnumSeries=0;
 			for (int j=1;j < maxSeriesPerPlotter; j++)
 			{
-				sePName    = getParameter ("SERIE_"+j,"");
-				if (sePName.CompareTo("") == 0)
+				serieName    = getParameter ("SERIE_"+j,"");
+				if (serieName.CompareTo("") == 0)
 					break;
-				pSeriesNames[j] = sePName;
+				pSeriesNames[j] = serieName;
 				tempData[j] = getParameter ("SERIE_DATA_"+j,"");
 				if (tempData[j].CompareTo("") == 0)
 					break;
@@ -1063,10 +1063,10 @@ namespace SELTANIA.RChart
 					if (fs != null) ((LineDataSerie)pSeries[j]).fillStyle = fs;
 					fr=convertFont(getParameter ("SERIE_FONT_"+j,""));
 					if (fr != null) ((LineDataSerie)pSeries[j]).valueFont = fr;
-					pcca=convertColor(getParameter("SERIE_COLOR_"+j,""));
-					((LineDataSerie)pSeries[j]).valueColor = pcca;
-					pcca=convertColor(getParameter("SERIE_POINT_COLOR_"+j,""));
-					((LineDataSerie)pSeries[j]).pointColor = pcca;
+					color=convertColor(getParameter("SERIE_COLOR_"+j,""));
+					((LineDataSerie)pSeries[j]).valueColor = color;
+					color=convertColor(getParameter("SERIE_POINT_COLOR_"+j,""));
+					((LineDataSerie)pSeries[j]).pointColor = color;
 					((LineDataSerie)pSeries[j]).drawPoint = this.getboolParam("SERIE_POINT_"+j,false);
 					
 					string imageUrl = getParameter("SERIE_POINT_IMAGE_"+j,"");
@@ -1142,8 +1142,8 @@ namespace SELTANIA.RChart
 					if (fs != null) ((LineDataSerie)pSeries[j]).fillStyle = fs;
 					fr=convertFont(getParameter ("SERIE_FONT_"+j,""));
 					if (fr != null) ((LineDataSerie)pSeries[j]).valueFont = fr;
-					pcca=convertColor(getParameter("SERIE_COLOR_"+j,""));
-					((LineDataSerie)pSeries[j]).valueColor = pcca;
+					color=convertColor(getParameter("SERIE_COLOR_"+j,""));
+					((LineDataSerie)pSeries[j]).valueColor = color;
 					
 					string imageUrl = getParameter("SERIE_POINT_IMAGE_"+j,"");
 					System.Drawing.Image im = null;
@@ -1200,10 +1200,10 @@ namespace SELTANIA.RChart
 
 					fr=convertFont(getParameter ("SERIE_FONT_"+j,""));
 					if (fr != null) ((LineDataSerie)pSeries[j]).valueFont = fr;
-					pcca=convertColor(getParameter("SERIE_COLOR_"+j,""));
-					((LineDataSerie)pSeries[j]).valueColor = pcca;
-					pcca=convertColor(getParameter("SERIE_POINT_COLOR_"+j,""));
-					((LineDataSerie)pSeries[j]).pointColor = pcca;
+					color=convertColor(getParameter("SERIE_COLOR_"+j,""));
+					((LineDataSerie)pSeries[j]).valueColor = color;
+					color=convertColor(getParameter("SERIE_POINT_COLOR_"+j,""));
+					((LineDataSerie)pSeries[j]).pointColor = color;
 					((LineDataSerie)pSeries[j]).drawPoint = this.getboolParam("SERIE_POINT_"+j,false);
 					pSeries[j].name = pSeriesNames[j];
 					radar.addSerie(pSeries[j]);
@@ -1227,8 +1227,8 @@ namespace SELTANIA.RChart
 					}
 					fr=convertFont(getParameter ("SERIE_FONT_"+j,""));
 					if (fr != null) ((BarDataSerie)pSeries[j]).valueFont = fr;
-					pcca=convertColor(getParameter("SERIE_COLOR_"+j,""));
-					((BarDataSerie)pSeries[j]).valueColor = pcca;
+					color=convertColor(getParameter("SERIE_COLOR_"+j,""));
+					((BarDataSerie)pSeries[j]).valueColor = color;
 					pSeries[j].secondYAxis = getboolParam("SERIE_SECONDYAXIS_"+j,false);
 					string bt=getParameter("SERIE_BORDER_TYPE_"+j,"");
 					if (bt.CompareTo("LOWERED")==0)
@@ -1285,8 +1285,8 @@ namespace SELTANIA.RChart
 					}
 					fr=convertFont(getParameter ("SERIE_FONT_"+j,""));
 					if (fr != null) ((BarDataSerie)pSeries[j]).valueFont = fr;
-					pcca=convertColor(getParameter("SERIE_COLOR_"+j,""));
-					((BarDataSerie)pSeries[j]).valueColor = pcca;
+					color=convertColor(getParameter("SERIE_COLOR_"+j,""));
+					((BarDataSerie)pSeries[j]).valueColor = color;
 					pSeries[j].secondYAxis = getboolParam("SERIE_SECONDYAXIS_"+j,false);
 					string bt=getParameter("SERIE_BORDER_TYPE_"+j,"");
 					if (bt.CompareTo("LOWERED")==0)
@@ -1343,8 +1343,8 @@ namespace SELTANIA.RChart
 					if (fr != null) ((PieDataSerie)pSeries[j]).valueFont = fr;
 					if (getParameter ("SERIE_FONT_"+j,"").CompareTo("NULL") == 0)
 						((PieDataSerie)pSeries[j]).valueFont = null;
-					pcca=convertColor(getParameter("SERIE_COLOR_"+j,""));
-					((PieDataSerie)pSeries[j]).valueColor = pcca;
+					color=convertColor(getParameter("SERIE_COLOR_"+j,""));
+					((PieDataSerie)pSeries[j]).valueColor = color;
 					((PieDataSerie)pSeries[j]).drawPercentages =
 					getboolParam("SERIE_PERCENTAGES_"+j,true);
 					double d0 = this.getDoubleParam("SERIE_DISTCENTER_"+j,0,ref isnull);
@@ -1662,7 +1662,7 @@ namespace SELTANIA.RChart
 			return t;
 		}
 
-		private void readFile (string a, string userpsw)
+		private void readFile (string fileName, string userpsw)
 		{
 			string buff = "";
 			string param = "";
@@ -1673,23 +1673,23 @@ namespace SELTANIA.RChart
 			{
 			
 				StreamReader f = null;
-                if (a.IndexOf("file://")!= 0 && a.IndexOf("://")!=-1)
+                if (fileName.IndexOf("file://")!= 0 && fileName.IndexOf("://")!=-1)
 				{
 					WebClient wc = new WebClient();
-					f = new StreamReader(wc.OpenRead(a));
+					f = new StreamReader(wc.OpenRead(fileName));
 				}
 				else
 				{
-					if (a.IndexOf("file://")==0)
-						a = a.Substring(7);
-					f = new StreamReader(a);
+					if (fileName.IndexOf("file://")==0)
+						fileName = fileName.Substring(7);
+					f = new StreamReader(fileName);
 				}
                 using (f)
                     while ((line = f.ReadLine()) != null) buff += line + (char)13 + (char)10;
 			}
 			catch(Exception e)
 			{
-				Console.WriteLine("Could read: " + a + " " + e.Message);
+				Console.WriteLine("Could read: " + fileName + " " + e.Message);
 				throw;
 			}
 			
