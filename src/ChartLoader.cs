@@ -230,8 +230,7 @@ namespace SELTANIA.RChart
 			{
 				string s = this.getParameter(Param,"");
 				if (s.CompareTo("") == 0) { isNULL = true; return def;}
-				double r = Convert.ToDouble(s, System.Globalization.NumberFormatInfo.InvariantInfo);
-				return r;
+				return Convert.ToDouble(s, System.Globalization.NumberFormatInfo.InvariantInfo);
 			}
 			catch(Exception ex)
 			{
@@ -249,8 +248,7 @@ namespace SELTANIA.RChart
 		/// <returns>String</returns>
 		private string getSParam (string Param, string def)
 		{
-			string s = this.getParameter(Param,def);
-			return s;
+			return this.getParameter(Param,def);
 		}
 
 		private string TryODBC (string s)
@@ -424,8 +422,7 @@ namespace SELTANIA.RChart
 			if (s.GetLength(0) < 3) return null;
 			try
 			{
-				Font fr = new Font (new FontFamily(s[0]),(float)Convert.ToInt16(s[2]));
-				return fr;
+				return new Font (new FontFamily(s[0]),Convert.ToInt16(s[2]));
 			}
 			catch(Exception ex)
 			{
@@ -450,8 +447,7 @@ namespace SELTANIA.RChart
 			if (s.GetLength(0) > 1)	c = convertColor(s[0], Convert.ToInt32(s[1]));
 			try
 			{
-				FillStyle fr = new FillStyle(c);
-				return fr;
+				return new FillStyle(c);
 			}
 			catch(Exception ex)
 			{
@@ -596,8 +592,7 @@ namespace SELTANIA.RChart
 			if (s.GetLength(0) > 3) c = convertColor (s[1], Convert.ToInt32(s[3]));
 			try
 			{
-				LineStyle ln = new LineStyle (o, c, t);
-				return ln;
+				return new LineStyle (o, c, t);
 			}
 			catch(Exception ex)
 			{
@@ -984,10 +979,8 @@ namespace SELTANIA.RChart
 					if (!getboolParam("SERIE_DRAW_LINE_"+j,true)) ls = null;
 					
 					tempLimits[j]= getParameter ("SERIE_MAX_DATA_"+j,"");
-					tempLimits[j]= getParameter ("SERIE_MAX_DATA_"+j,"");
 					tempMins [j] = getParameter ("SERIE_MIN_DATA_"+j,"");
 					tempCloses [j] = getParameter ("SERIE_CLOSE_DATA_"+j,"");
-					pSeries[j] = null;
 
 					if (tempLimits[j].Length == 0)
 					{
@@ -1191,7 +1184,6 @@ namespace SELTANIA.RChart
 					if (radar == null) radar = new RadarPlotter();
 					ls = convertLineStyle(getParameter("SERIE_STYLE_"+j,""));
 					if (ls == null) ls = new LineStyle(1,Color.Black, LineStyle.LINE_NORMAL);
-					pSeries[j] = null;
 					pSeries[j] = new LineDataSerie (convertRValueList(tempData[j]),ls);
 					fs=convertFillStyle(getParameter("SERIE_FILL_"+j,""));
 					if (fs != null) ((LineDataSerie)pSeries[j]).fillStyle = fs;
@@ -1520,8 +1512,7 @@ namespace SELTANIA.RChart
 			fs=convertFillStyle(getParameter("CHART_FILL",""));
 			if (fs != null) chart.back = fs;
 			if (this.getboolParam("CHART_FULL_XAXIS",false)) chart.fullXAxis = true;
-			double smar=this.getDoubleParam("CHART_SECOND_AXIS_MARGIN",0,ref isnull);
-			chart.secondYAxisMargin = smar;
+			chart.secondYAxisMargin = this.getDoubleParam("CHART_SECOND_AXIS_MARGIN",0,ref isnull);
 			
 			// Back image
 			string backimg = getParameter("BACK_IMAGE","");
@@ -1781,9 +1772,8 @@ namespace SELTANIA.RChart
 			if (Clear) plcount = 0;
 			if (reReadFile)
 			{
-				string a = dataFile;
-				if (a.Length > 0) 
-					this.loadFromFile(a, false);
+				if (dataFile.Length > 0) 
+					this.loadFromFile(dataFile, false);
 			}
 			if (this.getParameter("PAINT_DIRECT","").CompareTo("NO") == 0)
 				this.paintDirect = false;
