@@ -2,6 +2,9 @@ using System;
 using System.Drawing;
 using SELTANIA.RChart;
 
+// libgdiplus draws text through pango, which is not thread-safe: the test classes run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 static class H
 {
     /** Loads "KEY=value" lines into a ChartLoader and builds the chart.*/
